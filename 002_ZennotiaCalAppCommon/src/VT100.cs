@@ -13,9 +13,9 @@ namespace Zennotia.CalApp.Common
         /// <summary>
         /// VT100 Control Signals
         /// </summary>
-        public const string ATTRIBUTE_SAVE = "Ʒ";
-        public const string ATTRIBUTE_RESTORE = "Ƹ";
-        public const string NEXT_LINE = "ƾ";
+        public const string ATTRIBUTE_SAVE = "\u001b7";
+        public const string ATTRIBUTE_RESTORE = "\u001b8";
+        public const string NEXT_LINE = "\u001bE";
         public const string CURSOR_SAVE = "\x1b[s";
         public const string CURSOR_RESTORE = "\x1b[u";
         public const string CURSOR_HIDE = "\x1b[?25l";
@@ -26,7 +26,7 @@ namespace Zennotia.CalApp.Common
         /// </summary>
         public const string CURSOR_POS_FORMAT = "\x1b[{0};{1}H";
         public const string CURSOR_COL_FORMAT = "\x1b[{0}G";
-        public const string RESET = "Ƽ";
+        public const string RESET = "\u001bc";
         public const string WRAP_ON = "\x1b[?7h";
         public const string WRAP_OFF = "\x1b[?7l";
 
@@ -49,7 +49,7 @@ namespace Zennotia.CalApp.Common
         public const string FONT_RESET = "\x1b[0m";
         public const string FONT_BOLD = "\x1b[1m";
         public const string FONT_DIM = "\x1b[2m";
-        public const string FONT_UNDERLINE = "\x1b[3m";
+        public const string FONT_UNDERLINE = "\x1b[4m";
         public const string FONT_INVERT = "\x1b[7m";
         public const string FONT_INVISIBLE = "\x1b[8m";
 
