@@ -931,9 +931,8 @@ internal partial class Module1 {
         ushort crc = init;
         for (int index = 0; index < len; index++)
         {
-            // The byte is XORed into bits 15..8 together with the register shifted left by 8. The
-            // cast keeps only 16 bits.
-            crc = (ushort) ((ch[index] << 8) ^ (crc << 8));
+            // The byte is XORed into bits 15..8 of the register. The cast keeps only 16 bits.
+            crc = (ushort) ((ch[index] << 8) ^ crc);
             crc = (ushort) (((crc & 0x8000) != 0) ? ((crc << 1) ^ poly) : (crc << 1));
             crc = (ushort) (((crc & 0x8000) != 0) ? ((crc << 1) ^ poly) : (crc << 1));
             crc = (ushort) (((crc & 0x8000) != 0) ? ((crc << 1) ^ poly) : (crc << 1));
@@ -945,7 +944,7 @@ internal partial class Module1 {
         }
         for (int index = 0; index < pad_len; index++)
         {
-            crc = (ushort) ((pad[index] << 8) ^ (crc << 8));
+            crc = (ushort) ((pad[index] << 8) ^ crc);
             crc = (ushort) (((crc & 0x8000) != 0) ? ((crc << 1) ^ poly) : (crc << 1));
             crc = (ushort) (((crc & 0x8000) != 0) ? ((crc << 1) ^ poly) : (crc << 1));
             crc = (ushort) (((crc & 0x8000) != 0) ? ((crc << 1) ^ poly) : (crc << 1));
@@ -959,7 +958,7 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// CRC-32 over len bytes starting from 0, with each input byte placed into the top eight bits
+    /// CRC-32 over len bytes starting from 0, with each input byte XORed into the top eight bits
     /// before eight shift steps.
     /// </summary>
     internal static unsafe uint Crc32Msb(byte* ch, short len, uint poly)
@@ -967,7 +966,7 @@ internal partial class Module1 {
         uint crc = 0;
         for (int index = 0; index < len; index++)
         {
-            crc = (ch[index] ^ crc) << 0x18;
+            crc = (((uint) ch[index]) << 0x18) ^ crc;
             crc = ((crc & 0x80000000) != 0) ? ((crc << 1) ^ poly) : (crc << 1);
             crc = ((crc & 0x80000000) != 0) ? ((crc << 1) ^ poly) : (crc << 1);
             crc = ((crc & 0x80000000) != 0) ? ((crc << 1) ^ poly) : (crc << 1);
@@ -1592,10 +1591,10 @@ internal partial class Module1 {
                 {
                     argv[position] = 0;
                     int count = *argc;
-                    // After 0x20 fields the slot pointer stops advancing. Later commas then
-                    // restart the last slot at position 0, so extra fields overwrite it.
+                    // On the last of the 0x20 slots the pointer stops advancing. Later commas then
+                    // restart that slot at position 0, so extra fields overwrite it.
                     position = 0;
-                    if (count < 0x20)
+                    if (count < 0x1f)
                     {
                         *argc = count + 1;
                         argv += 0x1000;
@@ -2395,12 +2394,12 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Returns ch unchanged for tab, newline, vertical tab, form feed and space (9..13 and 0x20),
-    /// otherwise 0. Boundary values: 9 passes and 13 is excluded, so carriage return yields 0.
+    /// Returns ch unchanged for tab, newline, vertical tab, form feed, carriage return and space
+    /// (9..13 and 0x20), otherwise 0.
     /// </summary>
     internal static int SpaceCharOrZero(int ch)
     {
-        if (((ch < 9) || (ch >= 13)) && (ch != 0x20))
+        if (((ch < 9) || (ch > 13)) && (ch != 0x20))
         {
             return 0;
         }
