@@ -8,7 +8,7 @@ namespace UnitMonitor
     public class UnitDetector : USBClass
     {
         public bool USBDeviceConnected;
-        private USBClass.DeviceProperties DP;
+        private DeviceProperties DP;
         private uint Vid;
         private uint Pid;
         public string Comport;
@@ -94,8 +94,8 @@ namespace UnitMonitor
         /// </summary>
         public UnitDetector(Form control, uint VID,uint PID)
         {
-            this.USBDeviceAttached += new USBClassLibrary.USBClass.USBDeviceEventHandler(this.USBPort_USBDeviceAttached);
-            this.USBDeviceRemoved += new USBClassLibrary.USBClass.USBDeviceEventHandler(this.USBPort_USBDeviceRemoved);
+            this.USBDeviceAttached += this.USBPort_USBDeviceAttached;
+            this.USBDeviceRemoved += this.USBPort_USBDeviceRemoved;
             this.Pid = PID;
             this.Vid = VID;
             this.Comport = "";
@@ -117,7 +117,7 @@ namespace UnitMonitor
                 this.USBDeviceConnected = true;
                 if (this.DeviceAttachedEvent != null)
                 {
-                    this.DeviceAttachedEvent(this, new UnitDetector.DeviceEventArgs(this.Comport));
+                    this.DeviceAttachedEvent(this, new DeviceEventArgs(this.Comport));
                 }
             }
         }
@@ -130,7 +130,7 @@ namespace UnitMonitor
         {
             this.ProcessWindowsMessage(ref m);
         }
-        private void USBPort_USBDeviceAttached(object sender, USBClassLibrary.USBClass.USBDeviceEventArgs e)
+        private void USBPort_USBDeviceAttached(object sender, USBDeviceEventArgs e)
         {
             // Once a matching device has been found, further attach notifications are ignored
             // until a removal clears USBDeviceConnected, so DeviceAttached fires once per
@@ -143,12 +143,12 @@ namespace UnitMonitor
                     this.USBDeviceConnected = true;
                     if (this.DeviceAttachedEvent != null)
                     {
-                        this.DeviceAttachedEvent(this, new UnitDetector.DeviceEventArgs(this.Comport));
+                        this.DeviceAttachedEvent(this, new DeviceEventArgs(this.Comport));
                     }
                 }
             }
         }
-        private void USBPort_USBDeviceRemoved(object sender, USBClassLibrary.USBClass.USBDeviceEventArgs e)
+        private void USBPort_USBDeviceRemoved(object sender, USBDeviceEventArgs e)
         {
             // Removal is reported only when no matching device remains, because every
             // device-change notification reaches this handler, including ones for unrelated USB
@@ -159,7 +159,7 @@ namespace UnitMonitor
                 this.USBDeviceConnected = false;
                 if (this.DeviceRemovedEvent != null)
                 {
-                    this.DeviceRemovedEvent(this, new UnitDetector.DeviceEventArgs());
+                    this.DeviceRemovedEvent(this, new DeviceEventArgs());
                 }
             }
         }
