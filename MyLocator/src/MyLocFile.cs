@@ -196,8 +196,8 @@ namespace MyLocator
         /// <summary>
         /// Releases resources held by the file object.
         /// </summary>
-        /// <param name="e">True when called from Dispose, false when called during finalization.</param>
-        protected virtual void Dispose(bool e)
+        /// <param name="disposing">True when called from Dispose, false when called during finalization.</param>
+        protected virtual void Dispose(bool disposing)
         {
         }
 

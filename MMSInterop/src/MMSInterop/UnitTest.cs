@@ -1,5 +1,4 @@
 using System;
-using System.IO.Ports;
 using System.Runtime.InteropServices;
 
 namespace MMSInterop
@@ -20,7 +19,7 @@ namespace MMSInterop
             // The non-short-circuit & runs each test even after an earlier one has failed, and the
             // result stays true only if every test passes.
             retVal = StringToTCharsTest() & retVal;
-            retVal = (StringToCharsTest() & retVal) ? true : false;
+            retVal = StringToCharsTest() & retVal;
             return retVal;
         }
     }
