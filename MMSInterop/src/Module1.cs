@@ -851,9 +851,8 @@ internal partial class Module1 {
     [DebuggerStepThrough]
     internal static unsafe int _initatexit_m()
     {
-        bool expected = true;
         int result = 0;
-        if (InitializeLock() == expected)
+        if (InitializeLock())
         {
             IntPtr memory = Marshal.AllocHGlobal(0x80);
             ia = (delegate*<void>*) _encode_pointer(memory.ToPointer());
@@ -871,8 +870,7 @@ internal partial class Module1 {
     [DebuggerStepThrough]
     internal static unsafe int _initatexit_app_domain()
     {
-        bool expected = true;
-        if (InitializeLock() != expected)
+        if (!InitializeLock())
         {
             return 1;
         }
@@ -1169,10 +1167,7 @@ internal partial class Module1 {
                 }
             }
             previous = retries;
-            // Adding 0xff to a byte is a decrement by one with wrap-around: 3 becomes 2, and 0
-            // would become 255. The loop test uses the previous value, so the wrap is never
-            // reached.
-            retries = (byte) (retries + 0xff);
+            retries--;
         }
         while (previous > 0);
         return result;
@@ -1289,7 +1284,7 @@ internal partial class Module1 {
         {
             // A character read just before EOF is not stored: the loop breaks as soon as feof
             // turns true after the fgetc.
-            while ((count < dwBufferSize) && (ch != 10))
+            while ((count < dwBufferSize) && (ch != '\n'))
             {
                 ((sbyte*) lpBuffer)[count] = ch;
                 count += 1;
@@ -1313,7 +1308,7 @@ internal partial class Module1 {
         sbyte ch = (sbyte) fgetc(*((_iobuf**) (((int) i) + 4)));
         if (feof(*((_iobuf**) (((int) i) + 4))) == 0)
         {
-            while ((count < dwBufferSize) && (ch != 10))
+            while ((count < dwBufferSize) && (ch != '\n'))
             {
                 ((sbyte*) lpBuffer)[count] = ch;
                 count += 1;
@@ -1336,13 +1331,13 @@ internal partial class Module1 {
         sbyte ch = (sbyte) fgetc(*((_iobuf**) (((int) i) + 4)));
         while (feof(*((_iobuf**) (((int) i) + 4))) == 0)
         {
-            if (ch == 10)
+            if (ch == '\n')
             {
                 return 1;
             }
             ch = (sbyte) fgetc(*((_iobuf**) (((int) i) + 4)));
         }
-        return (ch == 10) ? 1 : 0;
+        return (ch == '\n') ? 1 : 0;
     }
 
     internal static unsafe int FileHasMore(MeFile* i)
@@ -1409,7 +1404,7 @@ internal partial class Module1 {
         {
             usb_handle = usb_open(usb_dev);
         }
-        return ((usb_handle != null) ? 1 : 0) != 0;
+        return usb_handle != null;
     }
 
     /// <summary>
@@ -1466,7 +1461,7 @@ internal partial class Module1 {
     internal static unsafe int PositionToOffset(std.cq* i)
     {
         // The result is the sum of the position's first and third words.
-        return (((int) *((int*) i)) + *((int*) (((int) i) + 8)));
+        return (*((int*) i) + *((int*) (((int) i) + 8)));
     }
 
     /// <summary>
@@ -1518,13 +1513,13 @@ internal partial class Module1 {
         // The checksum covers the bytes after '$' up to but not including '*'. The '$' itself is
         // never XORed in.
         sbyte* cursor = buf + 1;
-        if (*buf != 0x24)
+        if (*buf != '$')
         {
             return -2;
         }
         sbyte ch = *cursor;
         // If '*' follows '$' directly, the body is empty and the checksum stays 0.
-        if (ch != 0x2a)
+        if (ch != '*')
         {
             while (true)
             {
@@ -1538,7 +1533,7 @@ internal partial class Module1 {
                     _itoa(checksum, argv, 0x10);
                     return -3;
                 }
-                if (ch == 0x2a)
+                if (ch == '*')
                 {
                     break;
                 }
@@ -1583,11 +1578,11 @@ internal partial class Module1 {
         // checksum has passed.
         cursor = buf + 1;
         ch = *cursor;
-        if (ch != 0x2a)
+        if (ch != '*')
         {
             while (ch != 0)
             {
-                if (ch == 0x2c)
+                if (ch == ',')
                 {
                     argv[position] = 0;
                     int count = *argc;
@@ -1607,7 +1602,7 @@ internal partial class Module1 {
                 }
                 cursor++;
                 ch = *cursor;
-                if (ch == 0x2a)
+                if (ch == '*')
                 {
                     break;
                 }
@@ -1626,18 +1621,17 @@ internal partial class Module1 {
 
     /// <summary>
     /// Accepts only '0'-'9' and uppercase 'A'-'F'. The unsigned byte subtraction makes any smaller
-    /// character wrap to a large value and fail the range test. 0x37 is 'A' minus 10, so 'A'
-    /// becomes 10.
+    /// character wrap to a large value and fail the range test.
     /// </summary>
     internal static unsafe ushort CommanderHexValue(MTCommander* i, sbyte ch)
     {
-        if (((byte) (ch - 0x30)) <= 9)
+        if (((byte) (ch - '0')) <= 9)
         {
-            return (ushort) (((byte) ch) - 0x30);
+            return (ushort) (((byte) ch) - '0');
         }
-        if (((byte) (ch - 0x41)) <= 5)
+        if (((byte) (ch - 'A')) <= 5)
         {
-            return (ushort) (((byte) ch) - 0x37);
+            return (ushort) (((byte) ch) - 'A' + 10);
         }
         return 0;
     }
@@ -1655,7 +1649,7 @@ internal partial class Module1 {
             {
                 end++;
             }
-            if (index >= (int) (uint) (end - str))
+            if (index >= (int) (end - str))
             {
                 break;
             }
@@ -1681,8 +1675,8 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Returns 0 when no stream error is set: ~(-1) is 0. It returns -1 when ferror reports one.
-    /// pReadCount is set either way.
+    /// Returns 0 when no stream error is set and -1 when ferror reports one. pReadCount is set
+    /// either way.
     /// </summary>
     internal static unsafe int DosFileRead(MtDosFile* i, byte* bufptr, int count, int* pReadCount)
     {
@@ -1690,7 +1684,7 @@ internal partial class Module1 {
         int result = -1;
         if (ferror(*((_iobuf**) (((int) i) + 36))) == 0)
         {
-            result = ~result;
+            result = 0;
         }
         return result;
     }
@@ -1698,10 +1692,10 @@ internal partial class Module1 {
     internal static unsafe int DosFileWrite(MtDosFile* i, byte* bufptr, int count)
     {
         int result = 0;
-        // Returns -1 (~0) on a short write and 0 when every byte was written.
+        // Returns -1 on a short write and 0 when every byte was written.
         if (((int) fwrite(bufptr, 1, (uint) count, *((_iobuf**) (((int) i) + 36)))) != count)
         {
-            result = ~result;
+            result = -1;
         }
         return result;
     }
@@ -1791,9 +1785,9 @@ internal partial class Module1 {
         return (float) Math.Atan2(_Y, _X);
     }
 
-    internal static float atan2f(float _X, float _Y)
+    internal static float atan2f(float _Y, float _X)
     {
-        return (float) Math.Atan2(_X, _Y);
+        return (float) Math.Atan2(_Y, _X);
     }
 
     internal static unsafe int MemoryTransfer(MtMem* i, int addr, void* buf, int len)
@@ -1911,7 +1905,7 @@ internal partial class Module1 {
             {
                 return null;
             }
-            *((int*) (((int) i) + 0x18)) = *((int*) (((int) i) + 0x18)) + -1;
+            *((int*) (((int) i) + 0x18)) = *((int*) (((int) i) + 0x18)) - 1;
             // Lets a waiter be woken without data, for example during shutdown. The mutex is not
             // held on this path, so nothing is released.
             if (*((int*) (((int) i) + 20)) == 0)
@@ -1963,12 +1957,8 @@ internal partial class Module1 {
         uint result = WaitForSingleObject(*((void**) (((int) i) + 4)), dwMilliSeconds);
         if (result == 0)
         {
-            *((int*) (((int) i) + 12)) = *((int*) (((int) i) + 12)) + -1;
+            *((int*) (((int) i) + 12)) = *((int*) (((int) i) + 12)) - 1;
             return *((int*) (((int) i) + 8));
-        }
-        if (result != 0x80)
-        {
-            return 0;
         }
         return 0;
     }
